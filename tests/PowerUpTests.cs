@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -40,14 +41,14 @@ public class PowerUpTests : GameRun
     }
 
     [Fact]
-    public void SpawnPowerUpPlacesOneAtRandomWithinTheWiderBounds()
+    public void SpawnPowerUpPlacesEachAtRandomWithinTheWiderBounds()
     {
         StartGame();
-        PowerUpManager.instance.SpawnPowerUp(Vector3.zero);
-        var position = Spawned().Single().transform.position;
-        Assert.InRange(position.x, -18.75f, 18.75f);
-        Assert.InRange(position.z, -18.75f, 18.75f);
-        Assert.NotEqual(Vector3.zero, position);
+        for (var i = 0; i < 20; i++) PowerUpManager.instance.SpawnPowerUp(Vector3.zero);
+        var positions = Spawned().Select(p => p.transform.position).ToArray();
+        Assert.Equal(20, positions.Length);
+        Assert.All(positions, p => Assert.True(Math.Abs(p.x) <= 18.75f && Math.Abs(p.z) <= 18.75f, p.ToString()));
+        Assert.Contains(positions, p => Math.Abs(p.x) > 10 || Math.Abs(p.z) > 10);
     }
 
     [Fact]
