@@ -37,17 +37,13 @@ namespace GoogleMobileAds.Api
     {
     }
 
-    public struct AdSize
+    public class AdSize
     {
-        public int width, height;
-
         public AdSize(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
 
-        public static AdSize SmartBanner => new AdSize(-1, -2);
+        public static AdSize SmartBanner => new AdSize(0, 0);
     }
 
     public enum AdPosition { Top }

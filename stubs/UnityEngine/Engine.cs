@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
@@ -39,12 +40,7 @@ namespace UnityEngine
 
         public static void LoadScene(int index)
         {
-            foreach (var g in objects.ToList())
-            {
-                var root = g;
-                while (root.transform.parent is not null) root = root.transform.parent.gameObject;
-                if (!root.kept && !root.asset) Object.Destroy(g);
-            }
+            objects.Where(g => g.transform.parent is null && !g.kept && !g.asset).ToList().ForEach(Object.Destroy);
             scenes[index]();
             Wake(objects);
         }
@@ -106,7 +102,7 @@ namespace UnityEngine
         public static object Send(GameObject target, string message, params object[] args)
         {
             object result = null;
-            foreach (var component in target.GetComponents<Component>()) result = Send(component, message, args);
+            foreach (var component in target.GetComponents<Component>()) result = Send(component, message, args) ?? result;
             return result;
         }
 
@@ -118,7 +114,7 @@ namespace UnityEngine
                 return null;
             }
             var values = method.GetParameters().Select((p, i) =>
-                args[i] is string text && p.ParameterType != typeof(string) ? Convert.ChangeType(text, p.ParameterType) : args[i]);
+                args[i] is string text && p.ParameterType != typeof(string) ? Convert.ChangeType(text, p.ParameterType, CultureInfo.InvariantCulture) : args[i]);
             try
             {
                 return method.Invoke(target, values.ToArray());
