@@ -72,9 +72,9 @@ public class AdmobMediationManager : MonoBehaviour {
             log("Ad IDs are not Configured, please configure them in prefab.");
         }
 
-        // The first instance wins and later copies destroy themselves, so scene reloads never
-        // register ad handlers twice.
-        if (_instance == null) 
+        // The first instance wins, even when the Instance getter found it before this Awake, and
+        // later copies destroy themselves, so scene reloads never register ad handlers twice.
+        if (_instance == null || _instance == this) 
         {
             _instance = this;
             // DontDestroyOnLoad only applies to root objects, so the object is detached first.
@@ -122,20 +122,20 @@ public class AdmobMediationManager : MonoBehaviour {
         
         if (!is_initialized) {
 
-            // The first-launch date is stored only once, as an MM/dd/yyyy string, and later parsed
-            // with en-US rules. Both dates are date-only, so the time of day does not affect the
-            // count.
+            // The first-launch date is stored only once, as a Gregorian MM/dd/yyyy string whatever
+            // the device's culture, and later parsed with en-US rules. Both dates are date-only, so
+            // the time of day does not affect the count.
             if (PlayerPrefs.GetString("AppLaunchdate", string.Empty).Equals(string.Empty))
             {
-                PlayerPrefs.SetString("AppLaunchdate", System.DateTime.Now.ToString("MM/dd/yyyy"));
-                AppLaunchDate = System.DateTime.Parse(System.DateTime.Now.ToString("MM/dd/yyyy"), new System.Globalization.CultureInfo("en-US", true));
+                PlayerPrefs.SetString("AppLaunchdate", System.DateTime.Now.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture));
+                AppLaunchDate = System.DateTime.Parse(System.DateTime.Now.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture), new System.Globalization.CultureInfo("en-US", true));
             }
             else
             {
                 AppLaunchDate = System.DateTime.Parse(PlayerPrefs.GetString("AppLaunchdate", string.Empty), new System.Globalization.CultureInfo("en-US", true));
             }
 
-            CurrentDate = System.DateTime.Parse(System.DateTime.Now.ToString("MM/dd/yyyy"), new System.Globalization.CultureInfo("en-US", true));
+            CurrentDate = System.DateTime.Parse(System.DateTime.Now.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture), new System.Globalization.CultureInfo("en-US", true));
             // Example: stored 03/01/2024 and today 03/04/2024 give 3.0 days. With adDelayInDays =
             // 3, interstitials are allowed.
             double passedDaysSinceAppLaunched = CurrentDate.Subtract(AppLaunchDate).TotalDays;
@@ -432,11 +432,18 @@ public class AdmobMediationManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Reloads on close so the next interstitial is ready without a separate request.
+    /// A shown interstitial can't load again, so on close a new one is made and loaded, and the
+    /// next interstitial is ready without a separate request.
     /// </summary>
     public void HandleInterstitialOnAdClosed(object sender, System.EventArgs args)
     {
         log("HandleAdClosed event received");
+        interstitial.Destroy();
+        interstitial = new InterstitialAd(InterestitialID);
+        interstitial.OnAdLoaded += HandleInterstitialOnAdLoaded;
+        interstitial.OnAdFailedToLoad += HandleInterstitialOnAdFailedToLoad;
+        interstitial.OnAdOpening += HandleInterstitialOnAdOpened;
+        interstitial.OnAdClosed += HandleInterstitialOnAdClosed;
         loadInterestitialRequest();
     }
     #endregion

@@ -196,6 +196,7 @@ public class Consent : MonoBehaviour {
             enableAllButtons();
         }
        
+        www.Dispose();
     }
 
     public void enableAllButtons() {

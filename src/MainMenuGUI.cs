@@ -74,8 +74,8 @@ public class MainMenuGUI : MonoBehaviour , IGSSInAppPurchases , RewardedVideoLis
     {
         // The name is saved on every path, including the coins reward.
         PlayerPrefs.SetString("PLAYER_NAME", nameInput.textComponent.text);
-        // Only YesToBiggerTruck sets this to true; NoToBiggerTruck clears it first, so the longer
-        // start of 5 is applied only after a video.
+        // Only YesToBiggerTruck sets this to true; NoToBiggerTruck and WatchVideoForCoins clear it
+        // first, so the longer start of 5 is applied only after that video.
         if (videoPlayed)
         {
              Constants.SetStartLonger(5);
@@ -117,6 +117,7 @@ public class MainMenuGUI : MonoBehaviour , IGSSInAppPurchases , RewardedVideoLis
 	public void WatchVideoForCoins()
 	{
 		ButtonClick();
+		videoPlayed = false;
 		rewardedVideoType = RewardedVideoType.Coins;
 		AdsUtility.showRewardedVideo(this);
 	}

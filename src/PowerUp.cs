@@ -52,7 +52,7 @@ public class PowerUp : MonoBehaviour
             }
             else
             {
-                lerper = 1f;
+                break;
             }
 
             yield return new WaitForEndOfFrame();
@@ -73,24 +73,25 @@ public class PowerUp : MonoBehaviour
         gameObject.SetActive(false);
     }
 
+    // A destroyed snake's parts are gone with it, so only the flag and the bar are set then.
     private void DoTheDeed(bool value)
     {
         switch (powerUpType)
         {
             case PowerUpType.Magnet:
-                snakeHead.aimodule.GetComponent<SphereCollider>().radius = value ? 60 : 15;
-                snakeHead.magnetOnRoof.SetActive(value);
+                if (snakeHead != null) snakeHead.aimodule.GetComponent<SphereCollider>().radius = value ? 60 : 15;
+                if (snakeHead != null) snakeHead.magnetOnRoof.SetActive(value);
                 filler = PowerUpManager.instance.magnetFiller;
                 break;
 
             case PowerUpType.Boost:
-                snakeHead.boosterOnRoof.SetActive(value);
+                if (snakeHead != null) snakeHead.boosterOnRoof.SetActive(value);
                 filler = PowerUpManager.instance.boostFiller;
                 break;
 
             case PowerUpType.Shield:
                 PhotonGameManager.Instance.isShieldActivated = value;
-                snakeHead.shieldOnRoof.SetActive(value);
+                if (snakeHead != null) snakeHead.shieldOnRoof.SetActive(value);
                 filler = PowerUpManager.instance.shieldFiller;
                 break;
         }

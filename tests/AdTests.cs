@@ -36,10 +36,12 @@ public class AdTests : GameRun
     }
 
     [Theory]
-    [InlineData(2, "none")]
-    [InlineData(3, "AdMob")]
-    public void InterstitialsWaitUntilTheDelayHasPassedSinceTheFirstLaunch(int daysAgo, string shown)
+    [InlineData(2, "none", "")]
+    [InlineData(3, "AdMob", "")]
+    [InlineData(2, "none", "th-TH")]
+    public void InterstitialsWaitUntilTheDelayHasPassedSinceTheFirstLaunch(int daysAgo, string shown, string culture)
     {
+        CultureInfo.CurrentCulture = new CultureInfo(culture);
         Start(setup: () => PlayerPrefs.SetString("AppLaunchdate", DateTime.Now.AddDays(-daysAgo).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)));
         Ads.adDelayInDays = 3;
         Do("Consent ConsentAccepted");

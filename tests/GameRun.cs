@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -18,6 +19,7 @@ public abstract class GameRun : IDisposable
     readonly TextWriter console = Console.Out;
     readonly StringWriter log = new StringWriter();
     readonly string prefs = Path.GetTempFileName();
+    readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
     protected GameRun()
     {
@@ -69,6 +71,7 @@ public abstract class GameRun : IDisposable
     {
         Engine.Quit();
         AppStore.paid = false;
+        CultureInfo.CurrentCulture = culture;
         Console.SetOut(console);
         File.Delete(prefs);
     }

@@ -88,6 +88,20 @@ public class PowerUpTests : GameRun
         Assert.False(Active("ShieldOnRoof") || Active("ShieldTimer") || PhotonGameManager.Instance.isShieldActivated);
     }
 
+    [Theory]
+    [InlineData(0.2f)]
+    [InlineData(0.6f)]
+    public void PowerUpEndsAndFreesTheManagerWhenThePlayerIsDestroyedDuringThePullOrTheEffect(float destroyedAfter)
+    {
+        StartGame();
+        var name = Place(PowerUpType.Shield);
+        Do($"trigger {name} Player", $"wait {destroyedAfter}");
+        UnityEngine.Object.Destroy(Engine.Find("Player"));
+        Do("wait 3");
+        Assert.False(Active(name) || Active("ShieldTimer") || PhotonGameManager.Instance.isShieldActivated);
+        Assert.False(PowerUpManager.instance.isPowerUp);
+    }
+
     [Fact]
     public void CameraFollowsDistanceBehindAndHeightAboveWithDampedYawLookingAtTheTarget()
     {

@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads SDK (not the SDK): no ad network is reached. A load fills the
-// ad at once unless its ad unit ID is empty; a show uses it up. Each call writes one log line.
+// ad at once unless its ad unit ID is empty or it is an interstitial that was shown; a show uses it
+// up. Each call writes one log line.
 using System;
 using UnityEngine;
 
@@ -53,24 +54,25 @@ namespace GoogleMobileAds.Api
     {
         string kind;
         protected string adUnitId;
-        bool loaded;
+        bool loaded, oneUse, used;
         public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdClosed;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
-        protected Ad(string kind, string adUnitId)
+        protected Ad(string kind, string adUnitId, bool oneUse = false)
         {
             this.kind = kind;
             this.adUnitId = adUnitId;
+            this.oneUse = oneUse;
         }
 
         protected void log(string what) => Debug.Log(kind + " " + adUnitId + ": " + what);
 
         public void LoadAd(AdRequest request)
         {
-            loaded = !string.IsNullOrEmpty(adUnitId);
+            loaded = !string.IsNullOrEmpty(adUnitId) && !used;
             log("load" + request.extras + (loaded ? "" : ", failed"));
             if (loaded) OnAdLoaded?.Invoke(this, EventArgs.Empty);
-            else OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No ad unit ID" });
+            else OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = used ? "Ad already shown" : "No ad unit ID" });
         }
 
         public bool IsLoaded() => loaded;
@@ -80,6 +82,7 @@ namespace GoogleMobileAds.Api
             log(loaded ? "show" : "show, nothing loaded");
             if (!loaded) return;
             loaded = false;
+            used = oneUse;
             OnAdOpening?.Invoke(this, EventArgs.Empty);
             Rewarded();
             OnAdClosed?.Invoke(this, EventArgs.Empty);
@@ -88,11 +91,13 @@ namespace GoogleMobileAds.Api
         protected virtual void Rewarded()
         {
         }
+
+        public void Destroy() => log("destroy");
     }
 
     public class InterstitialAd : Ad
     {
-        public InterstitialAd(string adUnitId) : base("Interstitial", adUnitId)
+        public InterstitialAd(string adUnitId) : base("Interstitial", adUnitId, true)
         {
         }
     }
@@ -128,8 +133,6 @@ namespace GoogleMobileAds.Api
         }
 
         public void Hide() => log("hide");
-
-        public void Destroy() => log("destroy");
     }
 }
 

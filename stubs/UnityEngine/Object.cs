@@ -70,7 +70,7 @@ namespace UnityEngine
         public bool IsUnder(GameObject ancestor) =>
             ReferenceEquals(this, ancestor) || (transform.parent is not null && transform.parent.gameObject.IsUnder(ancestor));
 
-        public void SetActive(bool value) => activeSelf = value;
+        public void SetActive(bool value) => Alive().activeSelf = value;
 
         public T AddComponent<T>() where T : Component, new()
         {
@@ -79,7 +79,10 @@ namespace UnityEngine
             return component;
         }
 
-        public T GetComponent<T>() where T : class => components.OfType<T>().FirstOrDefault();
+        public T GetComponent<T>() where T : class => Alive().components.OfType<T>().FirstOrDefault();
+
+        // A destroyed object throws on use, as in Unity.
+        GameObject Alive() => destroyed ? throw new System.InvalidOperationException("The GameObject " + name + " has been destroyed") : this;
 
         public T[] GetComponents<T>() where T : class => components.OfType<T>().ToArray();
     }

@@ -66,7 +66,7 @@ namespace UnityEngine
     }
 
     // A GET through Engine.http; done when it has answered or failed.
-    public class WWW
+    public class WWW : IDisposable
     {
         Task<string> request;
 
@@ -78,6 +78,8 @@ namespace UnityEngine
         public bool isDone => request.IsCompleted;
         public string error => request.IsFaulted ? request.Exception.InnerException.Message : null;
         public string text => request.IsCompletedSuccessfully ? request.Result : "";
+
+        public void Dispose() => request.Dispose();
     }
 
     public enum KeyCode { Escape }
