@@ -89,9 +89,9 @@ public class PowerUpTests : GameRun
     }
 
     [Theory]
-    [InlineData(0.2f)]
-    [InlineData(0.6f)]
-    public void PowerUpEndsAndFreesTheManagerWhenThePlayerIsDestroyedDuringThePullOrTheEffect(float destroyedAfter)
+    [InlineData("0.2")]
+    [InlineData("0.6")]
+    public void PowerUpEndsAndFreesTheManagerWhenThePlayerIsDestroyedDuringThePullOrTheEffect(string destroyedAfter)
     {
         StartGame();
         var name = Place(PowerUpType.Shield);

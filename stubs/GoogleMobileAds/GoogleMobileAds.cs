@@ -54,15 +54,14 @@ namespace GoogleMobileAds.Api
     {
         string kind;
         protected string adUnitId;
-        bool loaded, oneUse, used;
+        bool loaded, used;
         public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdClosed;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
-        protected Ad(string kind, string adUnitId, bool oneUse = false)
+        protected Ad(string kind, string adUnitId)
         {
             this.kind = kind;
             this.adUnitId = adUnitId;
-            this.oneUse = oneUse;
         }
 
         protected void log(string what) => Debug.Log(kind + " " + adUnitId + ": " + what);
@@ -82,7 +81,7 @@ namespace GoogleMobileAds.Api
             log(loaded ? "show" : "show, nothing loaded");
             if (!loaded) return;
             loaded = false;
-            used = oneUse;
+            used = this is InterstitialAd;
             OnAdOpening?.Invoke(this, EventArgs.Empty);
             Rewarded();
             OnAdClosed?.Invoke(this, EventArgs.Empty);
@@ -97,7 +96,7 @@ namespace GoogleMobileAds.Api
 
     public class InterstitialAd : Ad
     {
-        public InterstitialAd(string adUnitId) : base("Interstitial", adUnitId, true)
+        public InterstitialAd(string adUnitId) : base("Interstitial", adUnitId)
         {
         }
     }
