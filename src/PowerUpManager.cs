@@ -105,14 +105,13 @@ public class PowerUpManager : MonoBehaviour
 
     public void MoveTransformOnCircle(Transform powerUpTransform)
     {
-        var rndPosWithin = new Vector3();
         Renderer gameBounds = PhotonGameManager.Instance.GameBounds;
         // Wider spread (0.0075) than the timed routine, with no off-screen check.
         var xAxis =
             gameBounds.transform.position.x - gameBounds.transform.localScale.x * gameBounds.bounds.size.x * 0.0075f;
         var zAxis =
             gameBounds.transform.position.z - gameBounds.transform.localScale.z * gameBounds.bounds.size.z * 0.0075f;
-        rndPosWithin = new Vector3(Random.Range(-xAxis, xAxis), 0f, Random.Range(-zAxis, zAxis));
+        var rndPosWithin = new Vector3(Random.Range(-xAxis, xAxis), 0f, Random.Range(-zAxis, zAxis));
 
         rndPosWithin = transform.TransformPoint(rndPosWithin * .5f);
 
