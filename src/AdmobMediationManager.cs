@@ -84,7 +84,7 @@ public class AdmobMediationManager : MonoBehaviour {
             if (Constants.GetMusicStatus() > 0) {
                 GetComponent<AudioSource>().Play();
             }
-        }else if (_instance != this) 
+        }else
         {
             Destroy(gameObject);
         }
